@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Background : MonoBehaviour
+{
+	void Awake()
+	{
+		The.background = this;
+	}
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class Enemy : Pawn
+{
+	Vector3 startPosition;
+
+	protected override void Awake()
+	{
+		base.Awake();
+		The.gameLogic.enemies.Add(this);
+		startPosition = transform.position;
+	}
+
+	protected void Start()
+	{
+		startPosition = transform.position;
+	}
+
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		The.gameLogic.enemies.Remove(this);
+	}
+
+	public void Restart()
+	{
+		if (!alive)
+			Revive();
+		SnapToPosition(startPosition);
+		SwitchState(State.Standing);
+	}
+}
+
+public class GroundEnemy : Enemy
+{
+}

@@ -1,0 +1,20 @@
+public enum GameMode
+{
+	None,
+	MainMenu,
+	Gameplay,
+	GameOver
+}
+
+public enum GameOverType
+{
+	None,
+	Death,
+	Win
+}
+
+public enum adType
+{
+	revive,
+	getGems
+}

@@ -1,0 +1,23 @@
+// Stand-in for the Rennotra utility library.
+using UnityEngine;
+
+namespace Rennotra.Math
+{
+	public static class Curves
+	{
+		public static AnimationCurve CreateSmoothCurve() => AnimationCurve.EaseInOut(0, 0, 1, 1);
+	}
+
+	public static class Math
+	{
+		public static bool IsInteger(float value) => value % 1 == 0;
+	}
+}
+
+namespace Rennotra
+{
+	public static class Prefs
+	{
+		public static void LoadGameSettings() => AudioListener.volume = PlayerPrefs.GetInt("sound", 1);
+	}
+}

@@ -1,0 +1,4 @@
+// Stand-in for the Reorderable inspector attribute: no effect here.
+public class ReorderableAttribute : System.Attribute
+{
+}
