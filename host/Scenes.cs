@@ -260,6 +260,7 @@ public static class Scenes
 		foreach (BoyControlButton.Type type in Enum.GetValues(typeof(BoyControlButton.Type)))
 		{
 			BoyControlButton b = UI<BoyControlButton>(type.ToString(), ui.controls.transform);
+			b.type = type;
 			b.backgroundImage = b.gameObject.AddComponent<Image>();
 			b.iconImage = UI<Image>("Icon", b.transform);
 			b.normalSprite = b.normalIconSprite = new Sprite { name = "normal" };

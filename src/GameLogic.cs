@@ -1101,7 +1101,7 @@ public class GameLogic : MonoBehaviour
 	}
 	public void TakeScore(double amount, bool useAnimation = false)
 	{
-		Var.score += amount;
+		Var.score -= amount;
 		if (Var.score < 0)
 			Var.score = 0;
 		The.gameUI.RefreshScore(useAnimation);
@@ -1142,7 +1142,7 @@ public class GameLogic : MonoBehaviour
 	public void GotoSpecificLevel (Level targetLevel, bool restartScene = true)
 	{
         int targetLevelIndex = System.Array.IndexOf (levels, targetLevel);
-		LoadLevel (targetLevelIndex);
+		LoadLevel (targetLevelIndex + 1);
 		if (restartScene)
 			RestartGame ();
 	}

@@ -30,6 +30,5 @@ namespace UnityEngine
 	{
 		public static int GetInt(string key, int defaultValue) => defaultValue;
 		public static float GetFloat(string key, float defaultValue) => defaultValue;
-		public static bool GetBool(string key, bool defaultValue) => defaultValue;
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 	}
 
@@ -26,11 +25,8 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return Data.ContainsKey(key); }
 		public static string GetString(string key, string fallback = "") { return Data.TryGetValue(key, out string v) ? v : fallback; }
 		public static int GetInt(string key, int fallback = 0) { return HasKey(key) ? int.Parse(Data[key], CultureInfo.InvariantCulture) : fallback; }
-		public static float GetFloat(string key, float fallback = 0) { return HasKey(key) ? float.Parse(Data[key], CultureInfo.InvariantCulture) : fallback; }
 		public static void SetString(string key, string value) { Data[key] = value; }
 		public static void SetInt(string key, int value) { Data[key] = value.ToString(CultureInfo.InvariantCulture); }
-		public static void SetFloat(string key, float value) { Data[key] = value.ToString("R", CultureInfo.InvariantCulture); }
-		public static void DeleteKey(string key) { Data.Remove(key); }
 		public static void Save() { File.WriteAllText(path, JsonSerializer.Serialize(Data)); }
 
 		public static void DeleteAll()
@@ -89,10 +85,9 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1;
-		public bool loop, isPlaying;
+		public float volume = 1;
+		public bool isPlaying;
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 	}
 
 	public static class AudioListener

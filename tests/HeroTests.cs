@@ -1,0 +1,56 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Game;
+
+public class HeroTests
+{
+	[Fact]
+	public void ChosenHeroIsSavedUnlockedAndWornByThePlayer()
+	{
+		Start(1, heroChosen: false);
+		CharacterSelectionScreen screen = The.gameUI.charSelectScreen;
+		Assert.Equal("IdleBlink", screen.slots[0].anim.playing);
+		Tap("slot", "2");
+		Assert.True(screen.acceptButton.interactable && screen.acceptButton.animator.GetBool("Enabled"));
+		Assert.Equal(new[] { false, true, false }, screen.slots.Select(s => s.anim.GetBool("Selected")));
+		Assert.Equal(new[] { false, true, false }, screen.slots.Select(s => s.pawn.weapon.transform.parent == s.pawn.bones.handR));
+		Assert.True(Mathf.Abs(Quaternion.Dot(Quaternion.Euler(0, 150, 0), screen.slots[1].pawn.transform.localRotation)) > 0.999f);
+		Tap("accept");
+		Assert.True(Var.heroChosen && Open("MainMenu") && !Open("CharacterSelection"));
+		Assert.Equal(new[] { "Knight Head" }, Var.unlockedHeadSkins);
+		Assert.Equal(new[] { "Knight Torso" }, Var.unlockedTorsoSkins);
+		Assert.Equal(new[] { "Knight Head", "Knight Torso", "Knight Legs" }, new[] { The.player.headSkin.name, The.player.torsoSkin.name, The.player.legSkin.name });
+		Assert.Equal(The.player.baseTorsoRenderer.bones, The.player.torsoSkin.skinnedRenderers[0].bones);
+		Assert.Contains("character_selected [name, Knight]", log.ToString());
+	}
+
+	[Fact]
+	public void AcceptDoesNothingBeforeAChoice()
+	{
+		Start(1, heroChosen: false);
+		Tap("accept");
+		Assert.True(Open("CharacterSelection"));
+		Assert.False(Var.heroChosen);
+	}
+
+	[Fact]
+	public void UnlocksScoreAndLookups()
+	{
+		Start(1);
+		Logic.UnlockSkinElement(SkinElement.Type.Legs, "Rogue Legs");
+		Logic.UnlockSkinElement(SkinElement.Type.Legs, "Rogue Legs");
+		Assert.Equal(new[] { "Rogue Legs" }, Var.unlockedLegSkins);
+		Assert.Equal("Rogue Legs", PlayerPrefs.GetString("unlockedLegSkins"));
+		Logic.AddScore(10);
+		Logic.TakeScore(4);
+		Assert.Equal(6, Var.score);
+		Logic.TakeScore(50);
+		Assert.Equal(0, Var.score);
+		Assert.Equal("0", The.gameUI.scoreText.text);
+		Assert.Equal("Axe", The.resources.GetWeaponByName("Axe").name);
+		Assert.Equal("Prince Head", The.resources.GetSkinElementByName("Prince Head").name);
+		Assert.Null(The.resources.GetSkinElementByName("Nobody"));
+		Assert.Null(The.resources.GetWeaponByName("Spoon"));
+	}
+}

@@ -1,0 +1,147 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Game;
+
+public class RunTests
+{
+	[Fact]
+	public void PlayLetsTheSpawnedEnemyRunOffScreenFirst()
+	{
+		Start(3);
+		Enemy enemy = The.enemy;
+		Assert.True(enemy && !enemy.canInteract);
+		Scenes.Tap("play");
+		Run(0.3f);
+		Assert.True(Logic.cutscene && enemy.transform.position.x > 14);
+		Run(2);
+		Assert.False(enemy);
+		Assert.Equal(GameMode.Gameplay, Logic.mode);
+		Assert.True(The.gameUI.controls.gameObject.activeSelf && !Open("MainMenu"));
+		Assert.Contains("LevelStart 3", log.ToString());
+	}
+
+	[Fact]
+	public void TutorialLevelRevivesAtOnce()
+	{
+		Start(1);
+		DieNear(15);
+		Assert.True(The.player.alive);
+		Assert.False(Var.canRevive);
+		Assert.Equal((GameMode.Gameplay, 3f), (Logic.mode, HeroX));
+		Assert.Equal(1, Var.deathsInLevel);
+	}
+
+	[Fact]
+	public void PotionReviveReturnsToTheLastRunPieceWithTrapsReset()
+	{
+		Start(2);
+		Var.revivePotionCount = 1;
+		DieNear(36);
+		Assert.True(Open("Revive") && !Open("GameOver"));
+		Assert.Equal(ReviveScreen.Type.Revive, The.gameUI.secondChanceScreen.type);
+		SpikePlatform spikes = The.world.GetComponentsInChildren<SpikePlatform>().Single(s => s.triggered);
+		Pattern runPiece = Logic.generatedPatterns[2];
+		Tap("potion");
+		Assert.Equal(0, Var.revivePotionCount);
+		Assert.True(The.player.alive && !spikes.triggered && !Open("Revive"));
+		Assert.Equal((GameMode.Gameplay, runPiece.transform.position.x + 3), (Logic.mode, HeroX));
+		Assert.Equal(GameCamera.Type.Normal, The.gameCamera.type);
+		Tap("trap");
+		Assert.True(Open("GameOver"));
+	}
+
+	[Fact]
+	public void EnoughDeathsWithAnAdOfferTheSkip()
+	{
+		Start(2, saved: () => PlayerPrefs.SetInt("deathsInLevel", 2));
+		DieNear(6);
+		Assert.True(Open("Revive"));
+		Assert.Equal(ReviveScreen.Type.SkipLevel, The.gameUI.secondChanceScreen.type);
+		The.gameUI.secondChanceScreen.Use();
+		Run(2);
+		Assert.Equal((3, 0), (Var.currentLevel, Var.deathsInLevel));
+	}
+
+	[Fact]
+	public void WithoutASecondChanceTheGameOverScreenOpens()
+	{
+		Start(2);
+		Tap("offline");
+		DieNear(36);
+		Assert.True(Open("GameOver") && !Open("Revive"));
+		Assert.True(Var.interstitialTried);
+		Tap("restart");
+		Assert.Equal(GameMode.MainMenu, Logic.mode);
+		Assert.Contains("square removed", log.ToString());
+	}
+
+	[Fact]
+	public void ReachingTheDoorWinsAndLoadsTheNextLevel()
+	{
+		Start(1);
+		Tap("play");
+		Tap("finish");
+		Assert.Single(Object.FindObjectOfType<GameSound>().transform.root.GetComponentsInChildren<GameSound>(), s => s.source.clip.name == "winJingle");
+		Run(3);
+		Assert.Equal(2, Var.currentLevel);
+		Assert.Equal(2, PlayerPrefs.GetInt("currentLevel"));
+		Assert.True(Open("RateUs"));
+		Assert.Equal(0, Var.interstitialCount);
+	}
+
+	[Fact]
+	public void TimeScaleEasesToTheTargetAndANewCallReplacesTheOld()
+	{
+		Start(1);
+		Logic.ChangeTimeScale(0.2f, 1);
+		Run(0.5f);
+		Assert.InRange(Time.timeScale, 0.5f, 0.7f);
+		Run(0.6f);
+		Assert.Equal(0.2f, Time.timeScale, 3);
+		Logic.ChangeTimeScale(0, 0.5f);
+		Logic.ChangeTimeScale(1, 0.5f);
+		Run(0.6f);
+		Assert.Equal(1, Time.timeScale);
+	}
+
+	[Fact]
+	public void DeadPawnBecomesARagdollWearingItsSkins()
+	{
+		Start(1);
+		Tap("play");
+		Tap("walk", "8");
+		Vector3 pelvis = The.player.bones.pelvis.position;
+		Scenes.Tap("trap");
+		Ragdoll ragdoll = The.player.ragdoll;
+		Assert.Equal(new[] { "Prince Legs", "Prince Torso", "Prince Head" }.OrderBy(n => n), ragdoll.GetComponentsInChildren<BodySkin>().Select(s => s.name.Replace("(Clone)", "")).OrderBy(n => n));
+		Assert.Equal(ragdoll.baseHeadRenderer.bones, ragdoll.GetComponentsInChildren<BodySkin>().First(s => s.type == SkinElement.Type.Head).skinnedRenderers[0].bones);
+		Assert.Equal(The.player.bones.pelvis.position, ragdoll.bones.pelvis.position);
+		Assert.False(The.player.model.activeSelf);
+		Assert.Equal(Var.goreColor, Object.FindObjectOfType<GoreEffect>().GetComponentInChildren<ParticleSystem>().startColor);
+		ragdoll.bones.pelvis.position = new Vector3(0, 0, -3);
+		Run(0.1f);
+		Assert.Equal(-1, ragdoll.bones.pelvis.position.z, 3);
+	}
+
+	[Fact]
+	public void SkeletonRagdollIsFlungForwardAndUpSpinning()
+	{
+		Start(3);
+		The.enemy.Death(Pawn.DeathType.Fight, null);
+		Assert.All(The.enemy.ragdoll.rigidBodies, b => Assert.True(b.velocity.x >= 8 && b.velocity.y >= 5 && b.angularVelocity.magnitude >= 7 && b.maxAngularVelocity == 20));
+	}
+
+	[Fact]
+	public void PressedControlButtonShowsPressed()
+	{
+		Start(1);
+		Tap("play");
+		BoyControlButton jump = The.gameUI.controls.GetComponentsInChildren<BoyControlButton>().Single(b => b.type == BoyControlButton.Type.Jump);
+		Tap("press", "jump");
+		Assert.True(The.player.pressingJump);
+		Assert.Equal((jump.pressedSprite, jump.pressedIconSprite, -1f), (jump.backgroundImage.sprite, jump.iconImage.sprite, jump.iconImage.rectTransform.anchoredPosition.y));
+		Tap("release", "jump");
+		Assert.Equal((jump.normalSprite, 0f), (jump.backgroundImage.sprite, jump.iconImage.rectTransform.anchoredPosition.y));
+	}
+}
