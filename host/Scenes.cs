@@ -336,6 +336,7 @@ public static class Scenes
 		Add<CrumblingPlatform>("Bridge", p.transform, 6);
 		p = NewPattern("Guard", root, Pattern.Type.Puzzle, 2, 14);
 		p.enemies = new Enemy[] { Pawn<SkeletonEnemy>("Skeleton", p.transform, 2, 7) };
+		Spikes(p, 11);
 		Spikes(NewPattern("Tutorial", root, Pattern.Type.Puzzle, 0, 10, false), 6);
 		p = NewPattern("End", root, Pattern.Type.Puzzle, 0, 10, false);
 		Add<FinishDoor>("Finish Door", p.transform, 5).gameObject.AddComponent<Collider>();
@@ -355,7 +356,7 @@ public static class Scenes
 				break;
 			case "trap":
 				float x = The.player.transform.position.x;
-				Touch(The.world.GetComponentsInChildren<SpikePlatform>().OrderBy(s => Mathf.Abs(s.transform.position.x - x)).FirstOrDefault());
+				Touch(The.world.GetComponentsInChildren<SpikePlatform>(true).OrderBy(s => Mathf.Abs(s.transform.position.x - x)).FirstOrDefault());
 				break;
 			case "press":
 			case "release":
@@ -378,7 +379,7 @@ public static class Scenes
 	// The hero reaches a thing and the physics reports the touch.
 	static void Touch(Component thing)
 	{
-		if (!thing)
+		if (!thing || !The.player.alive)
 			return;
 		The.player.SnapToPosition(thing.transform.position);
 		thing.SendMessage("OnTriggerEnter", The.player.GetComponent<Collider>());

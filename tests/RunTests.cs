@@ -118,10 +118,18 @@ public class RunTests
 		Assert.Equal(ragdoll.baseHeadRenderer.bones, ragdoll.GetComponentsInChildren<BodySkin>().First(s => s.type == SkinElement.Type.Head).skinnedRenderers[0].bones);
 		Assert.Equal(The.player.bones.pelvis.position, ragdoll.bones.pelvis.position);
 		Assert.False(The.player.model.activeSelf);
-		Assert.Equal(Var.goreColor, Object.FindObjectOfType<GoreEffect>().GetComponentInChildren<ParticleSystem>().startColor);
+		Assert.True(Object.FindObjectOfType<GoreEffect>());
 		ragdoll.bones.pelvis.position = new Vector3(0, 0, -3);
 		Run(0.1f);
 		Assert.Equal(-1, ragdoll.bones.pelvis.position.z, 3);
+	}
+
+	[Fact]
+	public void GoreTakesTheGoreColour()
+	{
+		Start(1);
+		GoreEffect gore = Object.Instantiate(The.prefabs.simpleBloodSpurt);
+		Assert.Equal(Var.goreColor, gore.GetComponentInChildren<ParticleSystem>().startColor);
 	}
 
 	[Fact]
