@@ -3,6 +3,6 @@ namespace Fabric.Runtime
 {
 	public static class Fabric
 	{
-		public static void Initialize() => UnityEngine.Debug.Log("Fabric: initialized");
+		public static void Initialize() { UnityEngine.Debug.Log("Fabric: initialized"); }
 	}
 }

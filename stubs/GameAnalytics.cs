@@ -7,8 +7,8 @@ namespace GameAnalyticsSDK
 
 	public static class GameAnalytics
 	{
-		public static void Initialize() => Debug.Log("GameAnalytics: initialized");
+		public static void Initialize() { Debug.Log("GameAnalytics: initialized"); }
 
-		public static void NewProgressionEvent(GAProgressionStatus status, params string[] progression) => Debug.Log("GameAnalytics: " + status + " " + string.Join(" / ", progression));
+		public static void NewProgressionEvent(GAProgressionStatus status, params string[] progression) { Debug.Log("GameAnalytics: " + status + " " + string.Join(" / ", progression)); }
 	}
 }

@@ -18,9 +18,9 @@ namespace GooglePlayGames
 		public static SignInStatus nextSignIn = SignInStatus.Success;
 		public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
 		public bool authenticated { get; private set; }
-		public ILocalUser localUser => this;
+		public ILocalUser localUser { get { return this; } }
 
-		public static void Activate() => Social.Active = Instance;
+		public static void Activate() { Social.Active = Instance; }
 
 		public void Authenticate(Action<bool> callback)
 		{
@@ -35,7 +35,7 @@ namespace GooglePlayGames
 			callback?.Invoke(authenticated);
 		}
 
-		public void ShowLeaderboardUI(string id) => Debug.Log("PlayGames: leaderboard " + id);
+		public void ShowLeaderboardUI(string id) { Debug.Log("PlayGames: leaderboard " + id); }
 
 		public void SignOut()
 		{

@@ -11,8 +11,8 @@ namespace Heyzap
 		{
 		}
 
-		public static void Start(string publisherId, int options) => Debug.Log("Heyzap: start " + publisherId);
-		public static void SetGdprConsent(bool consent) => Debug.Log("Heyzap: GDPR consent " + consent);
+		public static void Start(string publisherId, int options) { Debug.Log("Heyzap: start " + publisherId); }
+		public static void SetGdprConsent(bool consent) { Debug.Log("Heyzap: GDPR consent " + consent); }
 	}
 
 	public class HZBannerShowOptions
@@ -26,9 +26,9 @@ namespace Heyzap
 		public delegate void AdDisplayListener(string adState, string adTag);
 		static AdDisplayListener listener;
 
-		public static void SetDisplayListener(AdDisplayListener l) => listener = l;
-		public static void GetCurrentBannerDimensions(ref Rect rect) => rect = new Rect(0, 0, 320, 50);
-		public static void Destroy() => Debug.Log("Heyzap: banner destroyed");
+		public static void SetDisplayListener(AdDisplayListener l) { listener = l; }
+		public static void GetCurrentBannerDimensions(ref Rect rect) { rect = new Rect(0, 0, 320, 50); }
+		public static void Destroy() { Debug.Log("Heyzap: banner destroyed"); }
 
 		public static void ShowWithOptions(HZBannerShowOptions options)
 		{
@@ -43,8 +43,8 @@ namespace Heyzap
 		static AdDisplayListener listener;
 		static bool available;
 
-		public static void SetDisplayListener(AdDisplayListener l) => listener = l;
-		public static bool IsAvailable() => available;
+		public static void SetDisplayListener(AdDisplayListener l) { listener = l; }
+		public static bool IsAvailable() { return available; }
 
 		public static void Fetch()
 		{
@@ -70,8 +70,8 @@ namespace Heyzap
 		static bool available;
 		public static bool skipNextVideo;
 
-		public static void SetDisplayListener(AdDisplayListener l) => listener = l;
-		public static bool IsAvailable() => available;
+		public static void SetDisplayListener(AdDisplayListener l) { listener = l; }
+		public static bool IsAvailable() { return available; }
 
 		public static void Fetch()
 		{

@@ -39,16 +39,16 @@ namespace UnityEngine.Purchasing
 
 	public class StandardPurchasingModule : IPurchasingModule
 	{
-		public static StandardPurchasingModule Instance() => new StandardPurchasingModule();
+		public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); }
 	}
 
 	public class ConfigurationBuilder
 	{
 		internal List<Product> products = new List<Product>();
 
-		public static ConfigurationBuilder Instance(IPurchasingModule module) => new ConfigurationBuilder();
+		public static ConfigurationBuilder Instance(IPurchasingModule module) { return new ConfigurationBuilder(); }
 
-		public void AddProduct(string id, ProductType type) => products.Add(new Product { definition = new ProductDefinition { id = id, storeSpecificId = id } });
+		public void AddProduct(string id, ProductType type) { products.Add(new Product { definition = new ProductDefinition { id = id, storeSpecificId = id } }); }
 	}
 
 	public class ProductDefinition
@@ -72,7 +72,7 @@ namespace UnityEngine.Purchasing
 	{
 		internal List<Product> all;
 
-		public Product WithID(string id) => all.Find(p => p.definition.id == id);
+		public Product WithID(string id) { return all.Find(p => p.definition.id == id); }
 	}
 
 	public class PurchaseEventArgs
@@ -89,7 +89,7 @@ namespace UnityEngine.Purchasing
 	{
 		static bool payNext;
 
-		public static void PayNextPurchaseForTest() => payNext = true;
+		public static void PayNextPurchaseForTest() { payNext = true; }
 
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
@@ -115,7 +115,7 @@ namespace UnityEngine.Purchasing
 				}).setUseEstimatedTime(true);
 			}
 
-			public T GetExtension<T>() where T : IStoreExtension => (T)(object)this;
+			public T GetExtension<T>() where T : IStoreExtension { return (T)(object)this; }
 
 			public void RestoreTransactions(Action<bool> callback)
 			{

@@ -5,12 +5,12 @@ namespace Rennotra.Math
 {
 	public static class Curves
 	{
-		public static AnimationCurve CreateSmoothCurve() => AnimationCurve.EaseInOut(0, 0, 1, 1);
+		public static AnimationCurve CreateSmoothCurve() { return AnimationCurve.EaseInOut(0, 0, 1, 1); }
 	}
 
 	public static class Math
 	{
-		public static bool IsInteger(float value) => value % 1 == 0;
+		public static bool IsInteger(float value) { return value % 1 == 0; }
 	}
 }
 
@@ -18,6 +18,6 @@ namespace Rennotra
 {
 	public static class Prefs
 	{
-		public static void LoadGameSettings() => AudioListener.volume = PlayerPrefs.GetInt("sound", 1);
+		public static void LoadGameSettings() { AudioListener.volume = PlayerPrefs.GetInt("sound", 1); }
 	}
 }

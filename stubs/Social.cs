@@ -23,16 +23,16 @@ namespace UnityEngine
 	public static class Social
 	{
 		public static ISocialPlatform Active { get; set; } = new LocalPlatform();
-		public static ILocalUser localUser => Active.localUser;
+		public static ILocalUser localUser { get { return Active.localUser; } }
 
-		public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
+		public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
 
 		class LocalPlatform : ISocialPlatform, ILocalUser
 		{
-			public ILocalUser localUser => this;
-			public bool authenticated => false;
+			public ILocalUser localUser { get { return this; } }
+			public bool authenticated { get { return false; } }
 
-			public void Authenticate(Action<bool> callback) => callback(false);
+			public void Authenticate(Action<bool> callback) { callback(false); }
 
 			public void ReportScore(long score, string board, Action<bool> callback)
 			{
