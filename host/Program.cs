@@ -16,26 +16,38 @@ public static class Program
 		Scenes.Register();
 		SceneManager.LoadScene("Main");
 		Engine.Seconds(3);
-		Show("start");
+		Show("start", 0);
 		string[] taps = args.Length > 0 ? args : session;
 		for (int i = 0; i < taps.Length; i++)
 		{
 			string tap = taps[i];
 			string value = withValue.Contains(tap) && i + 1 < taps.Length ? taps[++i] : null;
 			Scenes.Tap(tap, value);
-			Engine.Seconds(2);
-			for (int f = 0; f < 600 && (The.gameLogic.loadingScreen || The.gameLogic.gameOverType == GameOverType.Win); f++)
+			float top = 0;
+			for (int f = 0; f < 120; f++)
+			{
 				Engine.Frames(1);
-			Show(value == null ? tap : tap + " " + value);
+				if (The.player)
+					top = Math.Max(top, The.player.transform.position.y);
+			}
+			for (int f = 0; f < 600 && (The.gameLogic.loadingScreen || The.gameLogic.gameOverType == GameOverType.Win || The.gameLogic.mode == GameMode.GameOver && OpenScreens().Length == 0); f++)
+				Engine.Frames(1);
+			Show(value == null ? tap : tap + " " + value, top);
 		}
 		return Engine.errors.Count == 0 ? 0 : 1;
 	}
 
-	static void Show(string tap)
+	static void Show(string tap, float top)
 	{
-		MenuScreen[] open = The.gameUI.GetComponentsInChildren<MenuScreen>(true).Where(s => s.open).ToArray();
+		MenuScreen[] open = OpenScreens();
 		string says = string.Concat(open.Select(s => s.GetComponentInChildren<UnityEngine.UI.Text>()).Where(t => t).Select(t => ", says \"" + t.text + "\""));
 		Console.WriteLine("[" + tap + "] mode " + The.gameLogic.mode + ", level " + Var.currentLevel + ", screens [" + string.Join(", ", open.Select(s => s.name)) + "]" + says
-			+ ", score " + Var.score + ", hero x " + The.player.transform.position.x.ToString("F1"));
+			+ ", score " + Var.score + ", hero x " + The.player.transform.position.x.ToString("F1") + (top > 0 ? ", rose to y " + top.ToString("F1") : "")
+			+ string.Concat(The.gameLogic.enemies.Where(e => e.canInteract).Select(e => ", " + e.name + (e.alive ? "" : " dead") + " at x " + e.transform.position.x.ToString("F1"))));
+	}
+
+	static MenuScreen[] OpenScreens()
+	{
+		return The.gameUI.GetComponentsInChildren<MenuScreen>(true).Where(s => s.open).ToArray();
 	}
 }

@@ -1,6 +1,7 @@
 // The host's scenes: builds in code what the game's scenes and prefabs would hold ("Main" with the
 // game's objects and UI, "Patterns" with every pattern), with blank placeholder art and sounds, and
-// delivers what a user or the physics would between frames: taps, the finish door, traps, going offline.
+// delivers what a user or the physics would between frames: taps, the finish door, traps, enemies,
+// going offline.
 // The tests build their scene with the same code.
 using System;
 using System.Collections.Generic;
@@ -355,8 +356,10 @@ public static class Scenes
 				Touch(The.finishDoor);
 				break;
 			case "trap":
+			case "enemy":
 				float x = The.player.transform.position.x;
-				Touch(The.world.GetComponentsInChildren<SpikePlatform>(true).OrderBy(s => Mathf.Abs(s.transform.position.x - x)).FirstOrDefault());
+				IEnumerable<Component> things = tap == "trap" ? The.world.GetComponentsInChildren<SpikePlatform>(true) : The.gameLogic.enemies.Where(e => e.alive);
+				Touch(things.OrderBy(t => Mathf.Abs(t.transform.position.x - x)).FirstOrDefault());
 				break;
 			case "press":
 			case "release":

@@ -22,6 +22,14 @@ public class Enemy : Pawn
 		The.gameLogic.enemies.Remove(this);
 	}
 
+	//touching a living hero kills him
+	void OnTriggerEnter(Collider other)
+	{
+		Player player = other.GetComponentInParent<Player>();
+		if (player && alive && canInteract)
+			player.Death(DeathType.Fight, transform, true, this);
+	}
+
 	public void Restart()
 	{
 		if (!alive)

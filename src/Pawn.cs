@@ -26,6 +26,8 @@ public class Pawn : PawnBase
 	}
 
 	public float runSpeed = 6;
+	public float jumpSpeed = 10;
+	public float gravity = 30;
 	public bool canInteract = true;
 	public Ragdoll ragdollPrefab;
 	public GameObject model;
@@ -36,6 +38,8 @@ public class Pawn : PawnBase
 	internal bool isKinematic;
 	internal Vector3 velocity;
 	internal Ragdoll ragdoll;
+	internal bool grounded = true;
+	float groundHeight;
 
 	protected virtual void Awake()
 	{
@@ -49,12 +53,31 @@ public class Pawn : PawnBase
 
 	protected virtual void Update()
 	{
-		velocity = Vector3.zero;
-		if (alive && !isKinematic && state == State.Running)
+		Vector3 v = Vector3.zero;
+		if (alive && !isKinematic)
 		{
-			velocity = Vector3.right * (direction == Direction.Right ? runSpeed : -runSpeed);
-			transform.position += velocity * Time.deltaTime;
+			if (state == State.Running)
+				v.x = direction == Direction.Right ? runSpeed : -runSpeed;
+			if (!grounded)
+				v.y = velocity.y - gravity * Time.deltaTime;
 		}
+		velocity = v;
+		transform.position += velocity * Time.deltaTime;
+		//a jump ends at the height it left
+		if (!grounded && transform.position.y <= groundHeight)
+		{
+			transform.position = new Vector3(transform.position.x, groundHeight, transform.position.z);
+			grounded = true;
+		}
+	}
+
+	public void Jump()
+	{
+		if (!grounded)
+			return;
+		grounded = false;
+		groundHeight = transform.position.y;
+		velocity.y = jumpSpeed;
 	}
 
 	public void SetDirection(Direction d, bool instant = false)

@@ -4,6 +4,7 @@ public class Player : Pawn
 {
 	internal bool pressingLeft, pressingRight, pressingJump, pressingAttack;
 	internal float startXPos;
+	bool jumpHeld, attackHeld;
 
 	protected override void Awake()
 	{
@@ -20,7 +21,16 @@ public class Player : Pawn
 	protected override void Update()
 	{
 		if (The.gameLogic.mode == GameMode.Gameplay && alive)
+		{
 			SwitchGroundState();
+			//once per press
+			if (pressingJump && !jumpHeld)
+				Jump();
+			if (pressingAttack && !attackHeld)
+				Attack();
+		}
+		jumpHeld = pressingJump;
+		attackHeld = pressingAttack;
 		base.Update();
 	}
 
@@ -33,6 +43,20 @@ public class Player : Pawn
 		}
 		else
 			SwitchState(State.Standing);
+	}
+
+	//strikes every enemy within reach in front
+	void Attack()
+	{
+		if (!weaponDrawn)
+			return;
+		float facing = direction == Direction.Right ? 1 : -1;
+		foreach (Enemy enemy in The.gameLogic.enemies)
+		{
+			float distance = (enemy.transform.position.x - transform.position.x) * facing;
+			if (enemy.alive && enemy.canInteract && distance >= 0 && distance <= 2)
+				enemy.Death(DeathType.Fight, transform, true, this);
+		}
 	}
 
 	public override void Death(Pawn.DeathType type, Transform deathTrans, bool onlyIfAlive = false, Pawn killerPawn = null)

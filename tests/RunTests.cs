@@ -133,11 +133,51 @@ public class RunTests
 	}
 
 	[Fact]
-	public void SkeletonRagdollIsFlungForwardAndUpSpinning()
+	public void AttackKillsASkeletonInReachInFrontAndATouchingSkeletonKillsTheHero()
 	{
 		Start(3);
-		The.enemy.Death(Pawn.DeathType.Fight, null);
-		Assert.All(The.enemy.ragdoll.rigidBodies, b => Assert.True(b.velocity.x >= 8 && b.velocity.y >= 5 && b.angularVelocity.magnitude >= 7 && b.maxAngularVelocity == 20));
+		Tap("enemy");
+		Assert.True(The.player.alive);
+		Tap("play");
+		Run(2);
+		Enemy skeleton = Logic.enemies.Single(e => e.canInteract);
+		float x = skeleton.transform.position.x;
+		foreach (float from in new[] { x - 3, x + 1.5f, x + 1 })
+		{
+			Assert.True(skeleton.alive);
+			Tap("walk", from.ToString());
+			Tap("press", "attack");
+			Tap("release", "attack");
+		}
+		Assert.All(skeleton.ragdoll.rigidBodies, b => Assert.True(b.velocity.x >= 8 && b.velocity.y >= 5 && b.angularVelocity.magnitude >= 7 && b.maxAngularVelocity == 20));
+		skeleton.Restart();
+		Tap("enemy");
+		Assert.Equal(Pawn.DeathType.Fight, The.player.deathType);
+		Assert.False(Open("Revive"));
+		Run(0.3f);
+		Assert.True(Open("Revive"));
+	}
+
+	[Fact]
+	public void JumpRisesOncePerPressFromTheGroundAndFallsBack()
+	{
+		Start(1);
+		Tap("play");
+		Scenes.Tap("press", "jump");
+		Run(0.2f);
+		Scenes.Tap("release", "jump");
+		Run(0.05f);
+		Scenes.Tap("press", "jump");
+		Run(0.15f);
+		Assert.InRange(The.player.transform.position.y, 1, 1.7f);
+		Run(1);
+		Assert.Equal(0, The.player.transform.position.y);
+		Scenes.Tap("release", "jump");
+		Run(0.05f);
+		Scenes.Tap("press", "jump");
+		Run(0.1f);
+		Scenes.Tap("trap");
+		Assert.True(The.player.ragdoll.rigidBodies[0].velocity.y > 0);
 	}
 
 	[Fact]
