@@ -5,6 +5,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
 
 public static class Program
 {
@@ -43,7 +44,8 @@ public static class Program
 		string says = string.Concat(open.Select(s => s.GetComponentInChildren<UnityEngine.UI.Text>()).Where(t => t).Select(t => ", says \"" + t.text + "\""));
 		Console.WriteLine("[" + tap + "] mode " + The.gameLogic.mode + ", level " + Var.currentLevel + ", screens [" + string.Join(", ", open.Select(s => s.name)) + "]" + says
 			+ ", score " + Var.score + ", hero x " + The.player.transform.position.x.ToString("F1") + (top > 0 ? ", rose to y " + top.ToString("F1") : "")
-			+ string.Concat(The.gameLogic.enemies.Where(e => e.canInteract).Select(e => ", " + e.name + (e.alive ? "" : " dead") + " at x " + e.transform.position.x.ToString("F1"))));
+			+ ", wearing " + string.Join("/", new Object[] { The.player.headSkin, The.player.torsoSkin, The.player.legSkin, The.player.weapon }.Select(o => o.name))
+			+ string.Concat(The.gameLogic.enemies.Select(e => ", " + e.name + (e.alive ? "" : " dead") + " at x " + e.transform.position.x.ToString("F1"))));
 	}
 
 	static MenuScreen[] OpenScreens()

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class Player : Pawn
@@ -12,10 +13,24 @@ public class Player : Pawn
 		base.Awake();
 	}
 
+	//wears the last unlocked skins and weapon, the scene's own where none is unlocked
 	void Start()
 	{
-		if (!weapon && The.gameLogic.defaultWeapon)
+		Wear(Var.unlockedHeadSkins);
+		Wear(Var.unlockedTorsoSkins);
+		Wear(Var.unlockedLegSkins);
+		Weapon saved = Var.unlockedWeapons.Count > 0 ? The.resources.GetWeaponByName(Var.unlockedWeapons[Var.unlockedWeapons.Count - 1]) : null;
+		if (saved)
+			SetWeapon(saved);
+		else if (!weapon && The.gameLogic.defaultWeapon)
 			SetWeapon(The.gameLogic.defaultWeapon);
+	}
+
+	void Wear(List<string> unlocked)
+	{
+		BodySkin skin = unlocked.Count > 0 ? The.resources.GetSkinElementByName(unlocked[unlocked.Count - 1]) : null;
+		if (skin)
+			ApplyBodySkin(skin, false);
 	}
 
 	protected override void Update()

@@ -61,12 +61,16 @@ public static class Var
 			return;
 		loaded = true;
 		Sync(false);
+		//a new install has no older version to update from
+		if (firstRunEver)
+			versionNumber = Application.version;
 	}
 
+	//stores the running version, but versionNumber keeps the one loaded at launch for HadUpdate
 	public static void Save()
 	{
-		versionNumber = Application.version;
 		Sync(true);
+		PlayerPrefs.SetString("versionNumber", Application.version);
 		PlayerPrefs.Save();
 	}
 

@@ -26,6 +26,33 @@ public class HeroTests
 	}
 
 	[Fact]
+	public void PlayerWearsTheLastUnlockedSkinsAndWeaponAtLoad()
+	{
+		Start(1, saved: () =>
+		{
+			PlayerPrefs.SetString("unlockedHeadSkins", "Prince Head,Rogue Head");
+			PlayerPrefs.SetString("unlockedTorsoSkins", "Rogue Torso");
+			PlayerPrefs.SetString("unlockedWeapons", "Axe");
+		});
+		Assert.Equal(new[] { "Rogue Head", "Rogue Torso", "Prince Legs", "Axe" }, new Object[] { The.player.headSkin, The.player.torsoSkin, The.player.legSkin, The.player.weapon }.Select(o => o.name));
+	}
+
+	[Fact]
+	public void UpdateFromAnOlderSaveCountsForTheWholeLaunchANewInstallNever()
+	{
+		Start(2, heroChosen: false, saved: () => PlayerPrefs.SetInt("firstRunEver", 0));
+		Assert.True(Var.heroChosen && The.enemy && !Open("CharacterSelection"));
+		Assert.Equal(new[] { "Prince Head" }, Var.unlockedHeadSkins);
+		Assert.Equal("1.0", PlayerPrefs.GetString("versionNumber"));
+		NewProcess();
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
+		Run(4);
+		Assert.False(The.enemy);
+		Start(2);
+		Assert.False(The.enemy);
+	}
+
+	[Fact]
 	public void AcceptDoesNothingBeforeAChoice()
 	{
 		Start(1, heroChosen: false);
