@@ -167,6 +167,7 @@ public static class Scenes
 
 		FlyGem gem = Add<FlyGem>("Gem", a);
 		gem.model = Obj("Model", gem.transform).transform;
+		gem.sizeCurve = AnimationCurve.EaseInOut(0, 1, 1, 0);
 		prefabs = new ResourceManager.Prefabs
 		{
 			flyGem = gem,
@@ -235,7 +236,7 @@ public static class Scenes
 		camera.offset = 3;
 		Pawn<Player>("Hero", null, 0);
 		Purchaser purchaser = Add<Purchaser>("Purchaser", null);
-		Add<SocialSystem>("Social", null);
+		SocialSystem social = Add<SocialSystem>("Social", null);
 
 		GameUI ui = UI<GameUI>("UI", null);
 		Transform c = ui.transform;
@@ -274,6 +275,7 @@ public static class Scenes
 		Tap("shop", m, ui.OpenShop);
 		Tap("restore", m, purchaser.RestorePurchases);
 		Tap("leaderboard", m, SocialSystem.ShowLeaderboard);
+		Tap("signout", m, social.OnLogOut);
 		m.gameObject.AddComponent<OptionsMenu>().removeAdsButton = Tap("removeads", m, purchaser.BuyRemoveAds).gameObject;
 
 		CharacterSelectionScreen select = ui.charSelectScreen = Screen<CharacterSelectionScreen>("CharacterSelection", c);
@@ -300,8 +302,12 @@ public static class Scenes
 		Tap("nothanks", revive.transform, logic.CancelRevive);
 		ui.shopMenu = Screen<ShopMenu>("Shop", c);
 		Tap("gems", ui.shopMenu.transform, ui.shopMenu.WatchAd);
+		Tap("closeshop", ui.shopMenu.transform, ui.CloseShop);
 		ui.rateUs = Screen<MenuScreen>("RateUs", c);
-		ui.integrationText = UI<Text>("Message", Screen<MenuScreen>("IntegrationLoading", c).transform);
+		Tap("closerate", ui.rateUs.transform, () => ui.rateUs.Close(true));
+		MenuScreen loading = Screen<MenuScreen>("IntegrationLoading", c);
+		ui.integrationText = UI<Text>("Message", loading.transform);
+		Tap("closeerror", loading.transform, purchaser.CloseErrorPopup);
 		MenuScreen error = Screen<MenuScreen>("ErrorPopup", c);
 		ui.errorText = UI<Text>("Message", error.transform);
 		Tap("closeerror", error.transform, purchaser.CloseErrorPopup);
@@ -364,6 +370,9 @@ public static class Scenes
 			case "press":
 			case "release":
 				The.gameUI.controls.Press(Enum.Parse<BoyControlButton.Type>(value, true), tap == "press");
+				break;
+			case "skipad":
+				Heyzap.HZIncentivizedAd.skipNextVideo = true;
 				break;
 			case "offline":
 			case "online":

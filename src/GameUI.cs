@@ -145,6 +145,12 @@ public class GameUI : MonoBehaviour
 		MenuScreen.Open(shopMenu, true);
 	}
 
+	public void CloseShop()
+	{
+		shopOpen = false;
+		shopMenu.Close(true);
+	}
+
 	public void RewardGems()
 	{
 		The.gameLogic.AddScore(Var.adGemReward);

@@ -48,7 +48,7 @@ public class AdsTests
 	{
 		Start(2);
 		DieNear(36);
-		HZIncentivizedAd.skipNextVideo = true;
+		Scenes.Tap("skipad");
 		Tap("watchad");
 		Assert.True(Open("GameOver") && !Open("Revive"));
 		Assert.False(Var.canRevive || The.player.alive);
@@ -70,6 +70,21 @@ public class AdsTests
 	}
 
 	[Fact]
+	public void ClosedShopAndSkippedGemAdsPayNothing()
+	{
+		Start(1);
+		Tap("shop");
+		Tap("skipad");
+		Tap("gems");
+		Assert.False(The.gameUI.blockerRect.gameObject.activeSelf);
+		Tap("closeshop");
+		Assert.False(Open("Shop") || The.gameUI.shopOpen);
+		The.gameUI.shopMenu.WatchAd();
+		Run(2);
+		Assert.Equal(0, Var.score);
+	}
+
+	[Fact]
 	public void FlyingGemBouncesOffTheSideAndShrinksIntoItsTarget()
 	{
 		Start(1);
@@ -77,8 +92,10 @@ public class AdsTests
 		gem.StartFlying(new Vector3(-90, 0, 0), The.gameUI.gemTarget, new Vector3(-400, 0, 0));
 		Run(0.2f);
 		Assert.True(gem.velocity.x > 0 && gem.position.x >= The.gameUI.leftSide.position.x);
-		Run(0.5f);
-		Assert.True(gem.model.localScale.x < 1);
+		Run(0.4f);
+		float size = gem.model.localScale.x;
+		Run(0.1f);
+		Assert.True(gem.model.localScale.x < size && size < 1);
 		Run(1);
 		Assert.False(gem);
 	}
