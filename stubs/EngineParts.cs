@@ -36,8 +36,8 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { OSXPlayer, WindowsPlayer, IPhonePlayer, Android }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum RuntimePlatform { OSXPlayer, IPhonePlayer, Android }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -51,15 +51,13 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
-
 		/// True while active and inside the main camera's view (its orthographic size times aspect either side of its x).
 		public bool isVisible
 		{
 			get
 			{
 				Camera c = Camera.main;
-				return enabled && gameObject.activeInHierarchy && c && Mathf.Abs(transform.position.x - c.transform.position.x) <= c.orthographicSize * c.aspect;
+				return gameObject.activeInHierarchy && c && Mathf.Abs(transform.position.x - c.transform.position.x) <= c.orthographicSize * c.aspect;
 			}
 		}
 	}
@@ -86,8 +84,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public bool isPlaying;
-		public void Play() { isPlaying = true; }
+		public void Play() { }
 	}
 
 	public static class AudioListener
@@ -108,7 +105,6 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity;
 		public float maxAngularVelocity = 7;
-		public bool isKinematic;
 	}
 
 	public class ParticleSystem : Component
@@ -131,7 +127,6 @@ namespace UnityEngine
 
 	public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	public class HideInInspector : Attribute { }
-	public class SerializeField : Attribute { }
 	public class ExecuteInEditMode : Attribute { }
 }
 

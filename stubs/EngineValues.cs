@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-		public override string ToString() { return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ")"; }
 	}
 
 	public struct Vector3
@@ -27,7 +26,6 @@ namespace UnityEngine
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
@@ -107,8 +105,8 @@ namespace UnityEngine
 
 	public struct Keyframe
 	{
-		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value, float inTangent = 0, float outTangent = 0) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+		public float time, value;
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
 	public class AnimationCurve
@@ -117,20 +115,16 @@ namespace UnityEngine
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
 
-		// Hermite interpolation between the keys around t; held flat outside them.
+		// Two keys with flat tangents (the curves the game builds): a smooth ease between them, held flat outside.
 		public float Evaluate(float t)
 		{
-			if (t <= keys[0].time)
-				return keys[0].value;
-			for (int i = 1; i < keys.Length; i++)
-			{
-				Keyframe k0 = keys[i - 1], k1 = keys[i];
-				if (t > k1.time)
-					continue;
-				float d = k1.time - k0.time, s = (t - k0.time) / d, s2 = s * s, s3 = s2 * s;
-				return (2 * s3 - 3 * s2 + 1) * k0.value + (s3 - 2 * s2 + s) * d * k0.outTangent + (3 * s2 - 2 * s3) * k1.value + (s3 - s2) * d * k1.inTangent;
-			}
-			return keys[keys.Length - 1].value;
+			Keyframe k0 = keys[0], k1 = keys[1];
+			if (t <= k0.time)
+				return k0.value;
+			if (t > k1.time)
+				return k1.value;
+			float s = (t - k0.time) / (k1.time - k0.time), s2 = s * s, s3 = s2 * s;
+			return (2 * s3 - 3 * s2 + 1) * k0.value + (3 * s2 - 2 * s3) * k1.value;
 		}
 	}
 
@@ -142,7 +136,6 @@ namespace UnityEngine
 		public static float InverseLerp(float a, float b, float v) { return a == b ? 0 : Clamp01((v - a) / (b - a)); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
-		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Abs(float v) { return Math.Abs(v); }
 		public static int CeilToInt(float v) { return (int)Math.Ceiling(v); }

@@ -1,4 +1,5 @@
-// Stand-in for the LeanTween library: delayedCall only, run by an object kept across scenes.
+// Stand-in for the LeanTween library: delayedCall only, on unscaled time (every caller asks for estimated
+// time), run by an object kept across scenes.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,13 +7,8 @@ public class LTDescr
 {
 	internal float delay;
 	internal System.Action action;
-	internal bool unscaled;
 
-	public LTDescr setUseEstimatedTime(bool useEstimatedTime)
-	{
-		unscaled = useEstimatedTime;
-		return this;
-	}
+	public LTDescr setUseEstimatedTime(bool useEstimatedTime) { return this; }
 }
 
 public static class LeanTween
@@ -41,7 +37,7 @@ class LeanTweenRunner : MonoBehaviour
 	{
 		foreach (LTDescr call in calls.ToArray())
 		{
-			call.delay -= call.unscaled ? Time.unscaledDeltaTime : Time.deltaTime;
+			call.delay -= Time.unscaledDeltaTime;
 			if (call.delay <= 0)
 			{
 				calls.Remove(call);

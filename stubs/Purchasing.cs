@@ -4,10 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+	public enum ProductType { NonConsumable }
+	public enum PurchaseFailureReason { UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
 	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum PurchaseProcessingResult { Complete }
 
 	public interface IStoreListener
 	{
@@ -23,21 +23,17 @@ namespace UnityEngine.Purchasing
 		void InitiatePurchase(Product product);
 	}
 
-	public interface IStoreExtension {}
-
-	public interface IAppleExtensions : IStoreExtension
+	public interface IAppleExtensions
 	{
 		void RestoreTransactions(Action<bool> callback);
 	}
 
 	public interface IExtensionProvider
 	{
-		T GetExtension<T>() where T : IStoreExtension;
+		T GetExtension<T>();
 	}
 
-	public interface IPurchasingModule {}
-
-	public class StandardPurchasingModule : IPurchasingModule
+	public class StandardPurchasingModule
 	{
 		public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); }
 	}
@@ -46,7 +42,7 @@ namespace UnityEngine.Purchasing
 	{
 		internal List<Product> products = new List<Product>();
 
-		public static ConfigurationBuilder Instance(IPurchasingModule module) { return new ConfigurationBuilder(); }
+		public static ConfigurationBuilder Instance(StandardPurchasingModule module) { return new ConfigurationBuilder(); }
 
 		public void AddProduct(string id, ProductType type) { products.Add(new Product { definition = new ProductDefinition { id = id, storeSpecificId = id } }); }
 	}
@@ -115,7 +111,7 @@ namespace UnityEngine.Purchasing
 				}).setUseEstimatedTime(true);
 			}
 
-			public T GetExtension<T>() where T : IStoreExtension { return (T)(object)this; }
+			public T GetExtension<T>() { return (T)(object)this; }
 
 			public void RestoreTransactions(Action<bool> callback)
 			{

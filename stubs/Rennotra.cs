@@ -18,6 +18,7 @@ namespace Rennotra
 {
 	public static class Prefs
 	{
-		public static void LoadGameSettings() { AudioListener.volume = PlayerPrefs.GetInt("sound", 1); }
+		/// The stand-in loads no settings.
+		public static void LoadGameSettings() { }
 	}
 }
