@@ -38,7 +38,7 @@ public class Pawn : PawnBase
 	internal bool isKinematic;
 	internal Vector3 velocity;
 	internal Ragdoll ragdoll;
-	internal bool grounded = true;
+	bool grounded = true;
 	float groundHeight;
 
 	protected virtual void Awake()
