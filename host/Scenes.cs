@@ -263,8 +263,10 @@ public static class Scenes
 			b.type = type;
 			b.backgroundImage = b.gameObject.AddComponent<Image>();
 			b.iconImage = UI<Image>("Icon", b.transform);
-			b.normalSprite = b.normalIconSprite = new Sprite { name = "normal" };
-			b.pressedSprite = b.pressedIconSprite = new Sprite { name = "pressed" };
+			b.normalSprite = new Sprite { name = "normal" };
+			b.pressedSprite = new Sprite { name = "pressed" };
+			b.normalIconSprite = new Sprite { name = "normal icon" };
+			b.pressedIconSprite = new Sprite { name = "pressed icon" };
 		}
 
 		ui.mainMenuScreen = Screen<MenuScreen>("MainMenu", c);

@@ -18,7 +18,7 @@ public class AdsTests
 		Logic.RestartGame();
 		Run(4);
 		string text = log.ToString();
-		Assert.Equal(1, Regex.Matches(text, "Heyzap: start|GameAnalytics: initialized|Telbetor: init").Count / 3);
+		Assert.All(new[] { "Heyzap: start", "GameAnalytics: initialized", "Telbetor: init" }, s => Assert.Single(Regex.Matches(text, s)));
 		Assert.DoesNotContain("promo requested", text);
 		NewProcess();
 		PlayerPrefs.SetInt("adsEnabled", 0);
@@ -34,13 +34,14 @@ public class AdsTests
 	{
 		Start(2);
 		DieNear(36);
+		Var.interstitialCount = 2;
 		Scenes.Tap("watchad");
 		Assert.Equal((0f, 0f), (Time.timeScale, AudioListener.volume));
 		Run(2);
 		Assert.Equal((1f, 1f), (Time.timeScale, AudioListener.volume));
 		Assert.True(The.player.alive);
 		Assert.Equal(GameMode.Gameplay, Logic.mode);
-		Assert.Equal(0, Var.interstitialCount);
+		Assert.Equal(1, Var.interstitialCount);
 	}
 
 	[Fact]

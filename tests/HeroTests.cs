@@ -18,8 +18,7 @@ public class HeroTests
 		Assert.True(Mathf.Abs(Quaternion.Dot(Quaternion.Euler(0, 150, 0), screen.slots[1].pawn.transform.localRotation)) > 0.999f);
 		Tap("accept");
 		Assert.True(Var.heroChosen && Open("MainMenu") && !Open("CharacterSelection"));
-		Assert.Equal(new[] { "Knight Head" }, Var.unlockedHeadSkins);
-		Assert.Equal(new[] { "Knight Torso" }, Var.unlockedTorsoSkins);
+		Assert.Equal(new[] { "Knight Head", "Knight Torso", "Knight Legs" }, Var.unlockedHeadSkins.Concat(Var.unlockedTorsoSkins).Concat(Var.unlockedLegSkins));
 		Assert.Equal(new[] { "Knight Head", "Knight Torso", "Knight Legs" }, new[] { The.player.headSkin.name, The.player.torsoSkin.name, The.player.legSkin.name });
 		Assert.Equal(The.player.baseTorsoRenderer.bones, The.player.torsoSkin.skinnedRenderers[0].bones);
 		Assert.Contains("character_selected [name, Knight]", log.ToString());

@@ -15,7 +15,9 @@ public class LevelTests
 		Assert.Equal(1, The.world.ambientSource.volume);
 		Assert.NotEmpty(Logic.generatedPatterns);
 		Assert.True(Var.levelLength > The.player.startXPos);
-		Assert.Single(GameLogic.allPatterns[0].transform.root.GetComponentsInChildren<Transform>(true), t => t.name == "Patterns");
+		Logic.RestartGame();
+		Run(4);
+		Assert.Single(Engine.objects, g => g.name == "Patterns");
 		Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Patterns").isLoaded);
 	}
 

@@ -54,13 +54,16 @@ public class RunTests
 	[Fact]
 	public void EnoughDeathsWithAnAdOfferTheSkip()
 	{
-		Start(2, saved: () => PlayerPrefs.SetInt("deathsInLevel", 2));
-		DieNear(6);
+		Start(3, saved: () => PlayerPrefs.SetInt("deathsInLevel", 1));
+		DieNear(15);
+		Assert.True(Open("GameOver") && !Open("Revive"));
+		Tap("restart");
+		DieNear(15);
 		Assert.True(Open("Revive"));
 		Assert.Equal(ReviveScreen.Type.SkipLevel, The.gameUI.secondChanceScreen.type);
 		The.gameUI.secondChanceScreen.Use();
 		Run(2);
-		Assert.Equal((3, 0), (Var.currentLevel, Var.deathsInLevel));
+		Assert.Equal((4, 0), (Var.currentLevel, Var.deathsInLevel));
 	}
 
 	[Fact]
@@ -86,6 +89,7 @@ public class RunTests
 		Run(3);
 		Assert.Equal(2, Var.currentLevel);
 		Assert.Equal(2, PlayerPrefs.GetInt("currentLevel"));
+		Assert.Equal("Spikes,Gap", PlayerPrefs.GetString("remainingFillBag"));
 		Assert.True(Open("RateUs"));
 		Assert.Equal(0, Var.interstitialCount);
 	}
@@ -99,7 +103,7 @@ public class RunTests
 		Assert.InRange(Time.timeScale, 0.5f, 0.7f);
 		Run(0.6f);
 		Assert.Equal(0.2f, Time.timeScale, 3);
-		Logic.ChangeTimeScale(0, 0.5f);
+		Logic.ChangeTimeScale(0, 1);
 		Logic.ChangeTimeScale(1, 0.5f);
 		Run(0.6f);
 		Assert.Equal(1, Time.timeScale);
@@ -111,7 +115,7 @@ public class RunTests
 		Start(1);
 		Tap("play");
 		Tap("walk", "8");
-		Vector3 pelvis = The.player.bones.pelvis.position;
+		The.player.bones.pelvis.localPosition = new Vector3(0, 1, 0);
 		Scenes.Tap("trap");
 		Ragdoll ragdoll = The.player.ragdoll;
 		Assert.Equal(new[] { "Prince Legs", "Prince Torso", "Prince Head" }.OrderBy(n => n), ragdoll.GetComponentsInChildren<BodySkin>().Select(s => s.name.Replace("(Clone)", "")).OrderBy(n => n));

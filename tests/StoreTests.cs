@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
@@ -56,9 +57,16 @@ public class StoreTests
 		SocialSystem.OnAddScoreToLeaderborad(7);
 		Assert.Contains("score 7 for CgkIlevelsReached sent", log.ToString());
 		Object.FindObjectOfType<SocialSystem>().OnLogOut();
-		Var.loggedIn = false;
+		SocialSystem.OnAddScoreToLeaderborad(8);
+		Assert.False(Social.localUser.authenticated);
+		Assert.DoesNotContain("score 8", log.ToString());
+		NewProcess();
 		PlayGamesPlatform.nextSignIn = SignInStatus.Failed;
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
+		Run(4);
 		Tap("leaderboard");
 		Assert.False(Var.loggedIn);
+		Assert.Equal(2, Regex.Matches(log.ToString(), "sign-in Failed").Count);
+		Assert.Single(Regex.Matches(log.ToString(), "PlayGames: leaderboard"));
 	}
 }
