@@ -56,7 +56,7 @@ public class StoreTests
 		Assert.Contains("leaderboard CgkIlevelsReached", log.ToString());
 		SocialSystem.OnAddScoreToLeaderborad(7);
 		Assert.Contains("score 7 for CgkIlevelsReached sent", log.ToString());
-		Object.FindObjectOfType<SocialSystem>().OnLogOut();
+		Tap("signout");
 		SocialSystem.OnAddScoreToLeaderborad(8);
 		Assert.False(Social.localUser.authenticated);
 		Assert.DoesNotContain("score 8", log.ToString());
