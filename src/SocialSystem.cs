@@ -79,6 +79,7 @@ public class SocialSystem : MonoBehaviour
     public void OnLogOut ()
     {
         ((PlayGamesPlatform)Social.Active).SignOut ();
+        Var.loggedIn = false;
     }
 
 

@@ -60,6 +60,8 @@ public class StoreTests
 		SocialSystem.OnAddScoreToLeaderborad(8);
 		Assert.False(Social.localUser.authenticated);
 		Assert.DoesNotContain("score 8", log.ToString());
+		Tap("leaderboard");
+		Assert.Equal(2, Regex.Matches(log.ToString(), "sign-in Success").Count);
 		NewProcess();
 		PlayGamesPlatform.nextSignIn = SignInStatus.Failed;
 		UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
@@ -67,6 +69,6 @@ public class StoreTests
 		Tap("leaderboard");
 		Assert.False(Var.loggedIn);
 		Assert.Equal(2, Regex.Matches(log.ToString(), "sign-in Failed").Count);
-		Assert.Single(Regex.Matches(log.ToString(), "PlayGames: leaderboard"));
+		Assert.Equal(2, Regex.Matches(log.ToString(), "PlayGames: leaderboard").Count);
 	}
 }
