@@ -27,14 +27,13 @@ public class Ads : MonoBehaviour
             {
                 networkCallbackListener = HandleNetworkCallback;
             }
-            HeyzapAds.NetworkCallbackListener callbackListener = networkCallbackListener;
             // This fetches one wait ahead of CheckTelbetorSquare, which fetches at the wait time
             // minus 2.
             if (Var.telbetorSquareWaits == Var.telbetorSquareWaitTime - 1)
             {
                 TelbetorPromo.FetchTelbetorSquare();
             }
-            HeyzapAds.SetNetworkCallbackListener(callbackListener);
+            HeyzapAds.SetNetworkCallbackListener(networkCallbackListener);
             HeyzapAds.Start("YOUR_HEYZAP_PUBLISHER_ID", 1);
             HZIncentivizedAd.Fetch();
             // The banner and interstitials depend on adsEnabled, but rewarded ads are set up
@@ -45,8 +44,7 @@ public class Ads : MonoBehaviour
                 {
                     bannerAdDisplayListener = BannerAdDisplayListener;
                 }
-                HZBannerAd.AdDisplayListener listener = bannerAdDisplayListener;
-                HZBannerAd.SetDisplayListener(listener);
+                HZBannerAd.SetDisplayListener(bannerAdDisplayListener);
                 HZBannerShowOptions options = new HZBannerShowOptions { Position = HZBannerShowOptions.POSITION_BOTTOM };
                 HZBannerAd.ShowWithOptions(options);
                 HZInterstitialAd.Fetch();
@@ -54,15 +52,13 @@ public class Ads : MonoBehaviour
                 {
                     interstitialAdDisplayListener = HandleInterstitialAdResult;
                 }
-                HZInterstitialAd.AdDisplayListener listener2 = interstitialAdDisplayListener;
-                HZInterstitialAd.SetDisplayListener(listener2);
+                HZInterstitialAd.SetDisplayListener(interstitialAdDisplayListener);
             }
             if (rewardedAdDisplayListener == null)
             {
                 rewardedAdDisplayListener = HandleRewardedAdResult;
             }
-            HZIncentivizedAd.AdDisplayListener listener3 = rewardedAdDisplayListener;
-            HZIncentivizedAd.SetDisplayListener(listener3);
+            HZIncentivizedAd.SetDisplayListener(rewardedAdDisplayListener);
         }
     }
 
