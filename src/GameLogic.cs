@@ -622,7 +622,7 @@ public class GameLogic : MonoBehaviour
 		if (!currentLevel || targetPattern == null) 
 			return null;
 
-		Pattern newPattern = Instantiate (targetPattern, spawnPos, Quaternion.identity) as Pattern;
+		Pattern newPattern = Instantiate (targetPattern, spawnPos, Quaternion.identity);
 		newPattern.gameObject.name = targetPattern.gameObject.name;
 		newPattern.transform.SetParent (The.world.transform);
 		newPattern.gameObject.SetActive (true);
