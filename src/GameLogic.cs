@@ -492,7 +492,7 @@ public class GameLogic : MonoBehaviour
 		
 		Vector3 levelEndPos = Vector3.zero;
 		Pattern newPattern = null;
-		Pattern girderPattern = null;
+		Pattern generatedPattern = null;
 		//used to make sure player revives only once
 		Var.reviveSpawned = false;
 		
@@ -545,9 +545,9 @@ public class GameLogic : MonoBehaviour
 					}
 					
 					seed = random.Next();
-					girderPattern = GeneratePattern(newPattern, seed, levelEndPos);
-					generatedPatterns.Add(girderPattern);
-					levelEndPos += girderPattern.GetEndPoint(seed);
+					generatedPattern = GeneratePattern(newPattern, seed, levelEndPos);
+					generatedPatterns.Add(generatedPattern);
+					levelEndPos += generatedPattern.GetEndPoint(seed);
 				}
 				
 				break;
@@ -556,18 +556,18 @@ public class GameLogic : MonoBehaviour
 				// generate start (0)
 				seed = random.Next();
 				newPattern = GetPatternByName(currentLevel.startPatterns[0]);
-				girderPattern = GeneratePattern(newPattern, seed, levelEndPos);
-				generatedPatterns.Add(girderPattern);
-				levelEndPos += girderPattern.GetEndPoint(seed);
+				generatedPattern = GeneratePattern(newPattern, seed, levelEndPos);
+				generatedPatterns.Add(generatedPattern);
+				levelEndPos += generatedPattern.GetEndPoint(seed);
 
 				if(Var.needsTutorial && Var.currentLevel != 1) // generate the tutorial patterns
 				{
 					foreach(string s in tutorialPatterns)
 					{
 						newPattern = GetPatternByName(s);
-						girderPattern = GeneratePattern(newPattern, 0, levelEndPos);
-						generatedPatterns.Add(girderPattern);
-						levelEndPos += girderPattern.GetEndPoint(0);
+						generatedPattern = GeneratePattern(newPattern, 0, levelEndPos);
+						generatedPatterns.Add(generatedPattern);
+						levelEndPos += generatedPattern.GetEndPoint(0);
 					}
 				}
 				// generate puzzles (1 to n)
@@ -577,9 +577,9 @@ public class GameLogic : MonoBehaviour
 					string patternName = currentLevel.startPatterns [i];
 					newPattern = GetPatternByName(patternName);
 					seed = random.Next();
-					girderPattern = GeneratePattern(newPattern, seed, levelEndPos);
-					generatedPatterns.Add(girderPattern);
-					levelEndPos += girderPattern.GetEndPoint(seed);
+					generatedPattern = GeneratePattern(newPattern, seed, levelEndPos);
+					generatedPatterns.Add(generatedPattern);
+					levelEndPos += generatedPattern.GetEndPoint(seed);
 				}
 				
 				break;
